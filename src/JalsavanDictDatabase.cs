@@ -33,6 +33,18 @@ namespace RaldaTix
         private int g_Pointer = 0;//词典指针
         private int g_TotalSize = 0;//词典总长度
 
+        /// <summary>
+        /// 读取词典文件到bData，并读取词典头信息
+        /// </summary>
+        /// <param name="szFileName"></param>
+        /// <returns></returns>
+        public bool Jalsavan_LoadDictionary(string szFileName)
+        {
+            bData = System.IO.File.ReadAllBytes(szFileName);
+            g_TotalSize = bData.Length;
+            return Jalsavan_GetHeaderInfo();
+        }
+
         private bool Jalsavan_GetHeaderInfo()
         {
             // The header is fixed-width. Bytes 0–3 are the signature, 4–11 the version, 12–43 the

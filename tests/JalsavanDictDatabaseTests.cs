@@ -1,0 +1,60 @@
+using System;
+using System.Collections;
+using System.IO;
+using RaldaTix;
+using Xunit;
+
+namespace RaldaTix.Tests
+{
+    // These tests read example/sample.dic in code page 874: run them under LC_ALL=th_TH.TIS-620.
+    public class JalsavanDictDatabaseTests
+    {
+        private readonly JalsavanDictDatabase dictDatabase = new JalsavanDictDatabase();
+
+        public JalsavanDictDatabaseTests()
+        {
+            Assert.True(dictDatabase.Jalsavan_LoadDictionary(
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample.dic")));
+        }
+
+        [Fact]
+        public void LoadReadsHeader()
+        {
+            JalsavanDictHeader header = dictDatabase.dictHeader;
+            Assert.Equal("JDCT", header.szDictHeader);
+            Assert.Equal("1.0".PadRight(8), header.szVersion);
+            Assert.Equal("RaldaTix".PadRight(32), header.szCompanyName);
+            Assert.Equal("Sample English-Thai dictionary".PadRight(64), header.szDescription);
+            Assert.Equal(5, header.iTotalLetter);
+            Assert.Equal(new[] { 'A', 'B', 'D', 'ก', 'ข' }, header.cLetter);
+            Assert.Equal(new[] { 0x91, 0xBF, 0x100, 0x110, 0x131 }, header.iAddress);
+        }
+
+        [Fact]
+        public void LetterGroupsListHeaderLetters()
+        {
+            ArrayList aryLetterGroup = null;
+            Assert.True(dictDatabase.Jalsavan_GetArrayLetterGroup(ref aryLetterGroup));
+            Assert.Equal(new object[] { 'A', 'B', 'D', 'ก', 'ข' }, aryLetterGroup.ToArray());
+        }
+
+        [Fact]
+        public void VocabIndexFindsGroup()
+        {
+            Assert.Equal(1, dictDatabase.Jalsavan_GetVocabIndex("bank"));
+            Assert.Equal(2, dictDatabase.Jalsavan_GetVocabIndex("123dog"));
+            Assert.Equal(3, dictDatabase.Jalsavan_GetVocabIndex("เกม"));
+            Assert.True(dictDatabase.Jalsavan_GetVocabIndex("") < 0);
+            Assert.True(dictDatabase.Jalsavan_GetVocabIndex("cow") < 0);
+            Assert.True(dictDatabase.Jalsavan_GetVocabIndex("คน") < 0);
+        }
+
+        [Fact]
+        public void ConvertPlainFormatTurnsMarkupIntoLayout()
+        {
+            string nl = Environment.NewLine;
+            Assert.Equal("a b" + nl + "c d" + nl + "   e" + nl + "f" + nl + "g" + nl + "h" + nl + "   i",
+                dictDatabase.Jalsavan_ConvertPlainFormat("~a@b!c#d$e%f^g&h\ni~"));
+        }
+    }
+}
