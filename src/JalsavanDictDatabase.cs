@@ -152,7 +152,7 @@ namespace RaldaTix
           
             bResult = FindTranslateInfoParameter(
                 idxLetter, iOrder, iShow, ref szTranslate);
-            return false;
+            return bResult;
         }
         /// <summary>
         /// 从指定关键字索引位置开始查找词典中与关键词匹配的第一条翻译位置，

@@ -49,6 +49,53 @@ namespace RaldaTix.Tests
             Assert.True(dictDatabase.Jalsavan_GetVocabIndex("คน") < 0);
         }
 
+        private void AssertFound(string szQuery, string szHeadword, string szExpected)
+        {
+            string szVocab = szQuery;
+            string szTranslate = "";
+            Assert.True(dictDatabase.Jalsavan_FindTranslateFromVocab(ref szVocab, ref szTranslate));
+            Assert.Equal(szHeadword, szVocab);
+            Assert.Equal(szExpected, szTranslate);
+        }
+
+        [Fact]
+        public void LookupFindsEntry()
+        {
+            AssertFound("apple", "apple", "~apple@n.!แอปเปิล$a round fruit~");
+        }
+
+        [Fact]
+        public void LookupIgnoresCaseCutsAtSpaceAndShortens()
+        {
+            AssertFound("Apple pie", "apple", "~apple@n.!แอปเปิล$a round fruit~");
+            AssertFound("apples", "apple", "~apple@n.!แอปเปิล$a round fruit~");
+            // No shortening of "azz" is a headword: the group's first entry comes back.
+            AssertFound("azz", "apple", "~apple@n.!แอปเปิล$a round fruit~");
+        }
+
+        [Fact]
+        public void LookupTakesRepeatedHeadwordsAndStopsAtGroupEnd()
+        {
+            AssertFound("bank", "bank", "~bank@n.!ตลิ่ง$the side of a river~bank@v.!ฝากเงิน~");
+            AssertFound("axe", "axe", "~axe@n.!ขวาน~");
+        }
+
+        [Fact]
+        public void LookupFindsThaiWordWithLeadingVowel()
+        {
+            AssertFound("เกม", "เกม", "~เกม@n.!game~");
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("cow")]
+        public void LookupAnswersFalseWithoutGroup(string szQuery)
+        {
+            string szVocab = szQuery;
+            string szTranslate = "";
+            Assert.False(dictDatabase.Jalsavan_FindTranslateFromVocab(ref szVocab, ref szTranslate));
+        }
+
         [Fact]
         public void ConvertPlainFormatTurnsMarkupIntoLayout()
         {
