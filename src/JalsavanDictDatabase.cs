@@ -397,9 +397,9 @@ namespace RaldaTix
                 //出了字母范围那么必错,出去
                 if (szVocab[0] + 1 == szTemp.ToLower()[0])
                     break;
-                aryVocab.Add(szTemp);
                 if (g_Pointer > iEnd - 1)
                     break;
+                aryVocab.Add(szTemp);
             }
             return true;
         }

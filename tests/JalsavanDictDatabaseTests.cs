@@ -97,6 +97,24 @@ namespace RaldaTix.Tests
         }
 
         [Fact]
+        public void GroupVocabListsOnlyThatGroup()
+        {
+            ArrayList aryVocab = null;
+            Assert.True(dictDatabase.Jalsavan_GetArrayVocab("b", ref aryVocab));
+            Assert.Equal(new object[] { "bank", "bank", "bay" }, aryVocab.ToArray());
+            Assert.False(dictDatabase.Jalsavan_GetArrayVocab("", ref aryVocab));
+        }
+
+        [Fact]
+        public void AllVocabListsEveryEntryOnce()
+        {
+            ArrayList aryVocab = null;
+            Assert.True(dictDatabase.Jalsavan_GetArrayVocab(ref aryVocab));
+            Assert.Equal(new object[] { "apple", "axe", "bank", "bank", "bay", "dog", "กา", "เกม", "ขา", "ไข่" },
+                aryVocab.ToArray());
+        }
+
+        [Fact]
         public void ConvertPlainFormatTurnsMarkupIntoLayout()
         {
             string nl = Environment.NewLine;
