@@ -120,7 +120,7 @@ namespace RaldaTix
             {
                 // Characters are uppercased and tried one by one. The first one that is a group
                 // letter picks the group, so leading digits or punctuation are skipped.
-                for (int i = 0; i < szVocab.Length; i++)
+                for (int i = 0; i < szVocab.Trim().Length; i++)
                 {
                     if ((idxLetter = Array.BinarySearch(
                         dictHeader.cLetter, szVocab.ToUpper().Trim()[i])) > -1)
@@ -244,7 +244,7 @@ namespace RaldaTix
             // or LF.
             const string szChunk = "~\\";
             const string szRpChunk = "@!$#%^&\\*\r\n";
-            while (szChunk.IndexOf((char)bData[g_Pointer]) == -1)//地址到达块开始~\
+            while (g_Pointer < g_TotalSize && szChunk.IndexOf((char)bData[g_Pointer]) == -1)//地址到达块开始~\
             {
                 // A 0x01 byte also skips the byte that follows it, so that byte is never taken for
                 // a delimiter.
@@ -319,7 +319,7 @@ namespace RaldaTix
             int count = 0;
             // The '~' bytes are counted from the group start. The text begins after the iOrder-th
             // tilde and takes the next iShow tildes, so iOrder 3 with iShow 2 returns entries 3
-            // and 4.
+            // and 4. The text stops at the end of the data if a tilde is missing there.
             while (count < iOrder)
             {
                 if (bData[g_Pointer] == 0x7E)
@@ -328,7 +328,7 @@ namespace RaldaTix
             }
             count = 0;
             int iAdr = g_Pointer;
-            while (count < iShow)
+            while (count < iShow && g_Pointer < g_TotalSize)
             {
                 if (bData[g_Pointer] == 0x7E)
                     count++;

@@ -46,6 +46,7 @@ namespace RaldaTix.Tests
             Assert.Equal(3, dictDatabase.Jalsavan_GetVocabIndex("เกม"));
             Assert.True(dictDatabase.Jalsavan_GetVocabIndex("") < 0);
             Assert.True(dictDatabase.Jalsavan_GetVocabIndex("cow") < 0);
+            Assert.True(dictDatabase.Jalsavan_GetVocabIndex("123 ") < 0);
             Assert.True(dictDatabase.Jalsavan_GetVocabIndex("คน") < 0);
         }
 
@@ -78,6 +79,18 @@ namespace RaldaTix.Tests
         {
             AssertFound("bank", "bank", "~bank@n.!ตลิ่ง$the side of a river~bank@v.!ฝากเงิน~");
             AssertFound("axe", "axe", "~axe@n.!ขวาน~");
+        }
+
+        [Fact]
+        public void LookupStopsAtEndOfFileWithoutClosingTilde()
+        {
+            byte[] bData = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample.dic"));
+            Array.Resize(ref bData, bData.Length - 2);
+            string szFileName = Path.GetTempFileName();
+            File.WriteAllBytes(szFileName, bData);
+            Assert.True(dictDatabase.Jalsavan_LoadDictionary(szFileName));
+            File.Delete(szFileName);
+            AssertFound("ไข่", "ไข่", "~ไข่@n.!egg");
         }
 
         [Fact]
