@@ -220,9 +220,9 @@ namespace RaldaTix
                 if ((szVocab[0] + 1) == szTemp.ToLower()[0])
                     break;
                 // A '-' in an entry is kept from the dash onward before the comparison.
-                int iTilde = szTemp.IndexOf('-', 0);
-                if (iTilde != -1)
-                    szTemp = szTemp.Substring(iTilde);
+                int iDash = szTemp.IndexOf('-', 0);
+                if (iDash != -1)
+                    szTemp = szTemp.Substring(iDash);
                 if (szVocab == szTemp.ToLower())
                     ++iShow;
                 else
@@ -242,9 +242,9 @@ namespace RaldaTix
         {
             // '~' and '\' start a block. The block text runs until the next markup symbol, '*', CR
             // or LF.
-            const string szChunk = "~\\";
-            const string szRpChunk = "@!$#%^&\\*\r\n";
-            while (g_Pointer < g_TotalSize && szChunk.IndexOf((char)bData[g_Pointer]) == -1)//地址到达块开始~\
+            const string szStartChunk = "~\\";
+            const string szEndChunk = "@!$#%^&\\*\r\n";
+            while (g_Pointer < g_TotalSize && szStartChunk.IndexOf((char)bData[g_Pointer]) == -1)//地址到达块开始~\
             {
                 // A 0x01 byte also skips the byte that follows it, so that byte is never taken for
                 // a delimiter.
@@ -258,7 +258,7 @@ namespace RaldaTix
                 return false;
 
             int iStart = g_Pointer;
-            while (szRpChunk.IndexOf((char)bData[g_Pointer]) == -1)
+            while (szEndChunk.IndexOf((char)bData[g_Pointer]) == -1)
             {
                 if (bData[g_Pointer] == 0x01)
                     ++g_Pointer;
