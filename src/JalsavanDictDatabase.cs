@@ -49,23 +49,21 @@ namespace RaldaTix
         {
             // The header is fixed-width. Bytes 0–3 are the signature, 4–11 the version, 12–43 the
             // company name and 44–107 the description.
-            dictHeader.szDictHeader = (Encoding.ASCII.GetString(bData, 0, 4));
-            dictHeader.szVersion = (Encoding.ASCII.GetString(bData, 4, 8));
-            dictHeader.szCompanyName = (Encoding.Default.GetString(bData, 12, 32));
-            dictHeader.szDescription = (Encoding.Default.GetString(bData, 44, 64));
+            dictHeader.szDictHeader = Encoding.ASCII.GetString(bData, 0, 4);
+            dictHeader.szVersion = Encoding.ASCII.GetString(bData, 4, 8);
+            dictHeader.szCompanyName = Encoding.Default.GetString(bData, 12, 32);
+            dictHeader.szDescription = Encoding.Default.GetString(bData, 44, 64);
             // The group count is two hex characters at bytes 108–109. For example, "1A" gives 26
             // letter groups.
             dictHeader.iTotalLetter = Convert.ToInt16(Encoding.Default.GetString(bData, 108, 2), 16);
             dictHeader.cLetter = new char[dictHeader.iTotalLetter];
             dictHeader.iAddress = new int[dictHeader.iTotalLetter];
-            string szTemp = "";
             // Each group is a 7-byte record starting at byte 110: one letter character, then six
             // hex digits giving the group's first address. Group 2, for example, has its letter at
             // byte 124 and its address at bytes 125–130.
             for (int i = 0; i < dictHeader.iTotalLetter; i++)
             {
-                szTemp = Encoding.Default.GetString(bData, 110 + i * 7, 1);
-                dictHeader.cLetter[i] = szTemp[0];
+                dictHeader.cLetter[i] = Encoding.Default.GetString(bData, 110 + i * 7, 1)[0];
                 // The address is a byte offset into bData. Later code expects a '*' entry start at
                 // that offset.
                 dictHeader.iAddress[i] = Convert.ToInt32(
