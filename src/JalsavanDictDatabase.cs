@@ -98,21 +98,18 @@ namespace RaldaTix
             //如果以泰文开头
             if (szVocab[0] >= 0x0E01) //Thai:0e01 - 0e2e
             {
-                char cTemp = '0';
                 int idx = 0;
                 for (; idx < szVocab.Length; idx++)
                 {
                     if (szVocab[idx] >= 0x0E01 && szVocab[idx] <= 0x0E2E)
                         break;
                 }
-                if (idx < szVocab.Length)
-                    cTemp = szVocab[idx];
-                else
+                if (idx >= szVocab.Length)
                     return -1;
                 // Array.BinarySearch needs cLetter in ascending order, so the header must list
                 // groups sorted. A letter that is missing gives a negative index.
                 return Array.BinarySearch(
-                    dictHeader.cLetter, cTemp);
+                    dictHeader.cLetter, szVocab[idx]);
             }
             else
             {
