@@ -134,20 +134,18 @@ namespace RaldaTix
         private bool FindMatchVocabTranslate(
             int idxLetter, ref string szVocab, ref string szTranslate)
         {
-            bool bResult = false;
             //如果起始字符不是"*"--单词开头，返回错误
-            if ((char)bData[dictHeader.iAddress[idxLetter]] != '*')//起始为"*"
+            if (bData[dictHeader.iAddress[idxLetter]] != '*')//起始为"*"
                 return false;
             g_Pointer = dictHeader.iAddress[idxLetter];
 
             int iOrder = 0;//order第i个翻译
             int iShow = 0;//一共有show个翻译语句显示
-            bResult = FindVocabInfoParameter(
+            FindVocabInfoParameter(
                 idxLetter, ref szVocab, ref iOrder, ref iShow);
           
-            bResult = FindTranslateInfoParameter(
+            return FindTranslateInfoParameter(
                 idxLetter, iOrder, iShow, ref szTranslate);
-            return bResult;
         }
         /// <summary>
         /// 从指定关键字索引位置开始查找词典中与关键词匹配的第一条翻译位置，
